@@ -12,7 +12,7 @@ check() {
 # Starts the watchdog found in $1 with dynamic wallpaper set to $2 (no settings file when empty).
 start() {
     export XDG_DATA_HOME=$(mktemp -d)
-    data=$XDG_DATA_HOME/IXVEVO/DynamicWallpaper log=$XDG_DATA_HOME/IXVEVO/DynamicWallpaper/Watchdog.log
+    data=$XDG_DATA_HOME/IXVEVO/DynamicWallpaper log=$data/Watchdog.log
     mkdir -p "$data"
     [ -z "$2" ] || echo "<DynamicWallpaperAppData><IsDynamicWallpaperOn>$2</IsDynamicWallpaperOn></DynamicWallpaperAppData>" > "$data/AppData.xml"
     mono "$1/IXVEVO.DynamicWallpaperWatchdog.exe" & watchdog=$!
